@@ -27,6 +27,11 @@ public class PlantGenerator : MonoBehaviour, IReceiver {
 	}
 
 	public static void setChildAlpha(GameObject obj, float alpha) {
+		foreach(Renderer renderer in obj.GetComponentsInChildren<Renderer>()) {
+			Color color = renderer.material.color;
+			color.a = alpha;
+			renderer.material.color = color;
+		}
 	}
 
 	public void OnReceiveMessage(GameObject sender, string message, float[] param) {

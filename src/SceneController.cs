@@ -68,6 +68,7 @@ public class SceneController : MonoBehaviour {
 		// Colours cycle through 0 to 4 and wrap; the value is static, so it is shared by every
 		// instance and persists across scene loads.
 		plantColor = (plantColor + 1)%PLANT_COLOR_MAX;
+		Util.Reset();
 		Generate();
 	}
 	
