@@ -74,7 +74,7 @@ public class SceneTests {
 			Assert.Equal("particle0(Clone)", Name(plant.transform, 1));
 			Assert.Equal(new Vector3(0, 16, 0), plant.transform.GetChild(1).localPosition);
 		}
-		// On a line of 1000 a spot is free but for 6 a plant: without the spacing rule 30 spots nearly always clash.
+		// On a line 1000 long each plant blocks 6: without the spacing rule 30 spots nearly always clash.
 		Vector3[] spots = Plants().Select(p => p.transform.position).Concat(Enumerable.Range(0, 27).Select(i => scene.GetPosition())).ToArray();
 		for(int i = 0; i < spots.Length; ++i) {
 			for(int j = 0; j < i; ++j) {
