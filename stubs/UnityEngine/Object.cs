@@ -12,8 +12,7 @@ namespace UnityEngine {
 			GameObject clone = Copy((GameObject)original, null);
 			clone.name += "(Clone)";
 			foreach(Component component in clone.GetComponentsInChildren<Component>()) {
-				component.Message("Awake");
-				component.Message("OnEnable");
+				component.Wake();
 			}
 			return clone;
 		}
@@ -94,8 +93,7 @@ namespace UnityEngine {
 
 		public T AddComponent<T>() where T : Component, new() {
 			T component = (T)Add(new T());
-			component.Message("Awake");
-			component.Message("OnEnable");
+			component.Wake();
 			return component;
 		}
 
@@ -156,6 +154,11 @@ namespace UnityEngine {
 			Component clone = (Component)MemberwiseClone();
 			clone.started = false;
 			return clone;
+		}
+
+		internal void Wake() {
+			Message("Awake");
+			Message("OnEnable");
 		}
 
 		internal void Message(string methodName, object value = null) {
