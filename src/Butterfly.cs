@@ -40,7 +40,7 @@ public class Butterfly : MonoBehaviour {
 	void genTargetPos() {
 		count = 0;
 		controller = transform.parent.GetComponent<ButterflyGenerator>();
-		Vector3 to = controller.GenNewPos();
+		Vector3 to = controller.transform.TransformPoint(controller.GenNewPos());
 		vec = Vector3.Normalize(to - transform.position);
 		
 		from = transform.rotation;
@@ -49,8 +49,7 @@ public class Butterfly : MonoBehaviour {
 		// The extra 180 degree yaw faces the model along the flight direction.
 		this.to = target * slide;
 		
-		// Frame count is based on the target's distance from the local origin, not from the
-		// current position; e.g. magnitude 2 gives 20 frames.
-		targetCount = (int)(to.magnitude / SPEED);
+		// Frame count is based on the distance to the target; e.g. distance 2 gives 20 frames.
+		targetCount = (int)((to - transform.position).magnitude / SPEED);
 	}
 }

@@ -11,7 +11,7 @@ public class PlantGenerator : MonoBehaviour, IReceiver {
 	void Start () {
 		controller = transform.parent.GetComponent<SceneController>();
 		
-		transform.position = controller.GetPosition();
+		transform.localPosition = controller.GetPosition();
 	}
 	
 	// Update is called once per frame

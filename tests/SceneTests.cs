@@ -86,7 +86,7 @@ public class SceneTests {
 	[Fact]
 	public void ButterfliesAreBornOneAnIntervalAndFly() {
 		Start();
-		Run("frames 41");
+		Run("marker 0 0 50", "frames 41");
 		Assert.Equal(0, Swarm().childCount);
 		for(int i = 0; i < 6; ++i) {
 			Run("frames 1");
@@ -100,6 +100,10 @@ public class SceneTests {
 		Vector3 from = Swarm().GetChild(0).position;
 		Run("frames 1");
 		Assert.Equal(0.1f, (Swarm().GetChild(0).position - from).magnitude, 4);
+		// Far from the world's origin they still keep to their area about the generator.
+		Run("frames 400");
+		Assert.All(Enumerable.Range(0, 6).Select(i => Swarm().GetChild(i).localPosition),
+			p => Assert.True(System.Math.Abs(p.x) < 5.2f && p.y > 0.8f && p.y < 5.2f && System.Math.Abs(p.z) < 5.2f));
 	}
 
 	[Fact]

@@ -47,7 +47,7 @@ namespace UnityEngine {
 			set { localRotation = parent == null ? value : Quaternion.From(System.Numerics.Quaternion.Inverse(parent.rotation.numerics)) * value; }
 		}
 
-		private Vector3 TransformPoint(Vector3 point) {
+		public Vector3 TransformPoint(Vector3 point) {
 			Vector3 p = localPosition + local * Vector3.From(localScale.numerics * point.numerics);
 			return parent == null ? p : parent.TransformPoint(p);
 		}
