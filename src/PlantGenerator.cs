@@ -42,7 +42,7 @@ public class PlantGenerator : MonoBehaviour, IReceiver {
 
 	}
 
-	public void Generate(int index){;
+	public void Generate(int index){
 		alpha = 0;
 
 		SoundManager.PlaySound(3);
