@@ -150,7 +150,7 @@ namespace areffect {
 
 				// Children are shown only when the main camera's client reports cameraId 0 and the
 				// marker is recognized.
-				bool cameraFrag = (Camera.main.GetComponent<AREffectClient>().cameraId == 0 ? true : false);
+				bool cameraFrag = (Camera.main.GetComponent<AREffectClient>().cameraId == 0);
 
 				setChildLayer(gameObject, (result.isRecognized && cameraFrag) ? 0 : 9);
 
